@@ -1,0 +1,18 @@
+using Microsoft.AspNetCore.Authentication;
+using Microsoft.AspNetCore.Mvc;
+using System;
+
+namespace GALREVAN.Framework.ApiUtils
+{
+    /// <summary>
+    /// Registers the custom handler; the same string is used as scheme name and display name.
+    /// </summary>
+    public static class GALREVANCustomAuthExtensions
+    {
+        public static AuthenticationBuilder AddCustomAuth(this AuthenticationBuilder builder, Action<CustomAuthOptions> configureOptions)
+        {
+            // Policies or attributes naming this scheme must use this exact string.
+            return builder.AddScheme<CustomAuthOptions, CustomAuthHandler>("S-ERP Scheme", "S-ERP Scheme", configureOptions);
+        }
+    }
+}
