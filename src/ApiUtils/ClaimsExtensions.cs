@@ -30,7 +30,7 @@ namespace GALREVAN.Framework.ApiUtils
         public static Guid? GetGuidClaim(this IEnumerable<Claim> claims, string key)
         {
             var result = claims.FirstOrDefault(x => x.Type == key);
-            if (result != null && !string.IsNullOrEmpty(result.Value) && Utils.IsGuid(result.Value))
+            if (result != null && !string.IsNullOrEmpty(result.Value) && Common.Utils.IsGuid(result.Value))
             {
                 return Guid.Parse(result.Value);
             }

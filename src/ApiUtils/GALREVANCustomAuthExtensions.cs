@@ -9,10 +9,10 @@ namespace GALREVAN.Framework.ApiUtils
     /// </summary>
     public static class GALREVANCustomAuthExtensions
     {
-        public static AuthenticationBuilder AddCustomAuth(this AuthenticationBuilder builder, Action<CustomAuthOptions> configureOptions)
+        public static AuthenticationBuilder AddCustomAuth(this AuthenticationBuilder builder, Action<Authentication.CustomAuthOptions> configureOptions)
         {
             // Policies or attributes naming this scheme must use this exact string.
-            return builder.AddScheme<CustomAuthOptions, CustomAuthHandler>("S-ERP Scheme", "S-ERP Scheme", configureOptions);
+            return builder.AddScheme<Authentication.CustomAuthOptions, Authentication.CustomAuthHandler>("S-ERP Scheme", "S-ERP Scheme", configureOptions);
         }
     }
 }

@@ -3,7 +3,7 @@ using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.AspNetCore.Mvc.Formatters;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Net.Http.Headers;
-using GALREVAN.Framework.ApiUtils.Responses;
+using GALREVAN.Framework.Common.Responses;
 using GALREVAN.Framework.ApiUtils.Utils;
 using GALREVAN.Framework.Common.Extensions;
 using GALREVAN.License.Business;

@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
 using System.Linq;
+using GALREVAN.Framework.Business;
 
 namespace GALREVAN.Framework.ApiUtils
 {

@@ -75,6 +75,7 @@ namespace GALREVAN.Framework.ApiUtils
 
             //AddLicenseValidator
             services.RegisterLicenseValidatorServices(configuration);
+            services.AddSingleton<ILicenseSource, License.HostingLicenseSource>();
 
             RegisterStartupServiceComponents(services, configuration);
 

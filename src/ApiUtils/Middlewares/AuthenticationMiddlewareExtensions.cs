@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using GALREVAN.Framework.ApiUtils.Results;
-using GALREVAN.Framework.Configuration;
 using GALREVAN.Framework.Constants;
 using GALREVAN.Framework.Models;
 

@@ -6,21 +6,21 @@ namespace GALREVAN.Framework.ApiUtils.Results
 {
     /// <summary>
     /// Carries a response Code and optional per-field errors. Without a type, it defaults to
-    /// Internalerror. ErrorDetail may be null.
+    /// InternalError. ErrorDetail may be null.
     /// </summary>
     public class CoreExceptionModel : Exception
     {
         public Code Type { get; set; }
         public Dictionary<string, string> ErrorDetail { get; set; }
 
-        public CoreExceptionModel(string message = "", Code type = Code.Internalerror,
+        public CoreExceptionModel(string message = "", Code type = Code.InternalError,
             Dictionary<string, string> errorDetail = null) : base(message)
         {
             Type = type;
             ErrorDetail = errorDetail;
         }
 
-        public CoreExceptionModel(string message, Exception innerException, Code type = Code.Internalerror,
+        public CoreExceptionModel(string message, Exception innerException, Code type = Code.InternalError,
             Dictionary<string, string> errorDetail = null) : base(message, innerException)
         {
             Type = type;

@@ -4,14 +4,14 @@ using System;
 
 namespace GALREVAN.Framework.ApiUtils.Utils
 {
-    public class HttpRequestUtils
+    public static class HttpRequestUtils
     {
         /// <summary>
         /// Sources are checked in order: query "applicationId", then the "X-ApplicationName"
         /// header, then the cookie of the same name. A missing, unparsable or empty-Guid value
         /// falls through to the next source.
         /// </summary>
-        public static Guid? GetApplicationId(HttpRequest request)
+        public static Guid? GetApplicationId(this HttpRequest request)
         {
             var appId = Guid.Empty;
 

@@ -1,4 +1,4 @@
-using GALREVAN.Framework.Configuration;
+using GALREVAN.Framework.Constants;
 using System;
 using System.Threading.Tasks;
 

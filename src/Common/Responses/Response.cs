@@ -1,3 +1,4 @@
+using GALREVAN.Framework.Models;
 using Newtonsoft.Json;
 
 namespace GALREVAN.Framework.Common.Responses
@@ -33,5 +34,10 @@ namespace GALREVAN.Framework.Common.Responses
         }
 
         public long TotalTime { get; set; }
+
+        /// <summary>
+        /// Licence status of the calling application, written by LicenseValidateOutputFormatter.
+        /// </summary>
+        public string LicenseInfo { get; set; }
     }
 }

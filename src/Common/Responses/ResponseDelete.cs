@@ -1,3 +1,4 @@
+using GALREVAN.Framework.Models;
 using Newtonsoft.Json;
 using System;
 
