@@ -37,7 +37,7 @@ namespace GALREVAN.Framework.ApiUtils
                 if (modelState.IsValid)
                 {
                     // this shouldn't happen
-                    return ObjectResultUtils.CreateBadRequestObjectResult(null);
+                    return ObjectResultUtils.CreateBadRequestObjectResult(modelState);
                 }
 
                 return ObjectResultUtils.CreateBadRequestObjectResult(modelState);

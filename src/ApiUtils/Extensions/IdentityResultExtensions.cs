@@ -22,7 +22,7 @@ namespace GALREVAN.Framework.ApiUtils.Extensions
 
                 if (modelState.IsValid)
                 {
-                    return ObjectResultUtils.CreateBadRequestObjectResult(null);
+                    return ObjectResultUtils.CreateBadRequestObjectResult(modelState);
                 }
                 return ObjectResultUtils.CreateBadRequestObjectResult(modelState);
             }
