@@ -16,12 +16,8 @@ namespace Foundatio.Extensions.Hosting.Startup
         {
             services.AddTransient<T>();
             services.AddSingleton(new StartupActionRegistration(typeof(T), priority ?? 0));
-            if (!services.Any(x => x.ImplementationType == typeof(StartupActionsHostedService)))
-            {
-                services.AddHostedService<StartupActionsHostedService>();
-            }
-
-            return services;
+            // AddHostedService adds the runner once, however many actions are added.
+            return services.AddHostedService<StartupActionsHostedService>();
         }
     }
 

@@ -1,5 +1,4 @@
 using System.Security.Claims;
-using System.Text;
 using GALREVAN.Framework.ApiUtils;
 using GALREVAN.Framework.ApiUtils.Authentication;
 using GALREVAN.Framework.ApiUtils.Authentication.AuthConfigs;
@@ -146,10 +145,10 @@ namespace GALREVAN.Framework.Tests
             var result = await authentication.Authenticate(request);
             Assert.Equal("NONE_AUTH", result.Principal.Identity.AuthenticationType);
 
-            request.Headers.Authorization = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("u:p"));
+            request.Headers.Authorization = ExampleServiceTests.Basic("u", "p");
             Assert.Equal("BASIC_AUTH", (await authentication.Authenticate(request)).Principal.Identity.AuthenticationType);
 
-            request.Headers.Authorization = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("u:wrong"));
+            request.Headers.Authorization = ExampleServiceTests.Basic("u", "wrong");
             Assert.False((await authentication.Authenticate(request)).Succeeded);
         }
     }

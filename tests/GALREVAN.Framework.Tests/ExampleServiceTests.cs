@@ -38,7 +38,7 @@ namespace GALREVAN.Framework.Tests
             return _client.SendAsync(request);
         }
 
-        private static string Basic(string user, string password) => "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
+        internal static string Basic(string user, string password) => "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
 
         [Fact]
         public async Task Swagger_ServesUiAndDocumentWithBearerWithoutIgnoredProperty()

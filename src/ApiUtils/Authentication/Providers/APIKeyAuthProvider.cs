@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Security.Claims;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
@@ -39,9 +38,7 @@ namespace GALREVAN.Framework.ApiUtils.Authentication.Providers
                 return Task.FromResult(AuthenticateResult.Fail("Invalid API key"));
             }
 
-            var claims = apiKey.Claims?.Select(x => new Claim(x.Key, x.Value)) ?? Enumerable.Empty<Claim>();
-            return Task.FromResult(AuthenticateResult.Success(new AuthenticationTicket(
-                new ClaimsPrincipal(new ClaimsIdentity(claims, "API_KEY_AUTH")), "API_KEY_AUTH")));
+            return Task.FromResult(ConfiguredClaims.Success(apiKey.Claims, "API_KEY_AUTH"));
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Security.Claims;
 using System.Text;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authentication;
@@ -49,9 +48,7 @@ namespace GALREVAN.Framework.ApiUtils.Authentication.Providers
                 return Task.FromResult(AuthenticateResult.Fail("Invalid user name or password"));
             }
 
-            var claims = user.Claims?.Select(x => new Claim(x.Key, x.Value)) ?? Enumerable.Empty<Claim>();
-            return Task.FromResult(AuthenticateResult.Success(new AuthenticationTicket(
-                new ClaimsPrincipal(new ClaimsIdentity(claims, "BASIC_AUTH")), "BASIC_AUTH")));
+            return Task.FromResult(ConfiguredClaims.Success(user.Claims, "BASIC_AUTH"));
         }
     }
 }

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Security.Claims;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
@@ -25,8 +23,7 @@ namespace GALREVAN.Framework.ApiUtils.Authentication.Providers
 
         public Task<AuthenticateResult> Authenticate(HttpRequest request)
         {
-            return Task.FromResult(AuthenticateResult.Success(new AuthenticationTicket(new ClaimsPrincipal(
-                new ClaimsIdentity(new List<Claim>(), "NONE_AUTH")), "NONE_AUTH")));
+            return Task.FromResult(ConfiguredClaims.Success(null, "NONE_AUTH"));
         }
     }
 }
