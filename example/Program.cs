@@ -8,19 +8,21 @@ configuration.CreateDefaultConfigurationBuilder(builder.Environment);
 builder.Services.RegisterCommonServiceComponents(configuration);
 builder.Services.RegisterSwaggerServiceComponents(configuration, typeof(Program).Assembly);
 
-// CustomAuthHandler signs out of "Cookies" and challenges "Facebook" on its OAuth paths.
-// Facebook is a sign-in service: the framework's own OAuth handler stands in for its package.
-builder.Services.AddAuthentication()
-    .AddCookie("Cookies")
-    .AddOAuth("Facebook", o =>
+// CustomAuthHandler signs out of "Cookies" and challenges "Facebook" or "Google" on its OAuth paths.
+// Both are sign-in services: the framework's own OAuth handler stands in for their packages.
+var authentication = builder.Services.AddAuthentication().AddCookie("Cookies");
+foreach (var provider in new[] { "Facebook", "Google" })
+{
+    authentication.AddOAuth(provider, o =>
     {
-        o.ClientId = configuration["Facebook:ClientId"];
-        o.ClientSecret = configuration["Facebook:ClientSecret"];
-        o.AuthorizationEndpoint = configuration["Facebook:AuthorizationEndpoint"];
-        o.TokenEndpoint = configuration["Facebook:TokenEndpoint"];
-        o.CallbackPath = "/signin-facebook";
+        o.ClientId = configuration[provider + ":ClientId"];
+        o.ClientSecret = configuration[provider + ":ClientSecret"];
+        o.AuthorizationEndpoint = configuration[provider + ":AuthorizationEndpoint"];
+        o.TokenEndpoint = configuration[provider + ":TokenEndpoint"];
+        o.CallbackPath = "/signin-" + provider.ToLowerInvariant();
         o.SignInScheme = "Cookies";
     });
+}
 
 var app = builder.Build();
 

@@ -21,14 +21,12 @@ namespace GALREVAN.Framework.ApiUtils
                 .AllowAnyMethod()
                 .AllowAnyHeader());
 
+            // Routing comes first, so authorization reads the selected endpoint's rules.
+            app.UseRouting();
             app.UseAuthentication();
             app.UseAuthorization();
             app.UseAuthenticationMiddleware();
             app.UseLicenseValidatorMiddleware();
-
-            // Routing is added after authentication, authorization and licence validation, so
-            // those run before an endpoint is selected.
-            app.UseRouting();
 
             return app;
         }

@@ -49,6 +49,8 @@ namespace GALREVAN.Framework.ApiUtils
 
         protected virtual bool IsAllow(RequestUser actor)
         {
+            if (actor == null) return false;
+
             // FullControl in rights or a super user passes every check before any other rule.
             if (((actor?.ListRights != null) && actor.ListRights.Contains(Framework.Constants.RightEnums.SystemRights.FullControl.ToString())) || actor.IsSuperUser) return true;
 

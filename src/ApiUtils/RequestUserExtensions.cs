@@ -13,6 +13,7 @@ namespace GALREVAN.Framework.ApiUtils
 
         public static List<AccessType> GetAccessTypes(this RequestUser requestUser, ACLObject aclObject)
         {
+            if (requestUser == null) { return new List<AccessType>(); }
             // Super users and FullControl holders get FullControl alone, skipping the ACL scan.
             if (requestUser.IsSuperUser) { return new List<AccessType> { AccessType.FullControl }; }
             if (requestUser?.ListRights != null)

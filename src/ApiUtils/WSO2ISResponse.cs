@@ -22,7 +22,7 @@ namespace GALREVAN.Framework.ApiUtils
         [JsonProperty("username")]
         private string username { get; set; }
 
-        public string Username => username.Replace("@carbon.super", "") // lọc
+        public string Username => username?.Replace("@carbon.super", "") // lọc
                                            .Split(@"/")                 // tách
                                            .Last();                     // lấy phần cuối
 

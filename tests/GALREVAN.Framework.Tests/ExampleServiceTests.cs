@@ -96,12 +96,14 @@ namespace GALREVAN.Framework.Tests
             Assert.Equal(HttpStatusCode.Forbidden, response.StatusCode);
         }
 
-        [Fact]
-        public async Task OAuthPath_SignsOutAndChallenges()
+        [Theory]
+        [InlineData("/v1/auth/fb/oa", "https://www.facebook.com/dialog/oauth?client_id=example-client-id")]
+        [InlineData("/v1/auth/gg/oa", "https://accounts.google.com/o/oauth2/v2/auth?client_id=example-client-id")]
+        public async Task OAuthPath_SignsOutAndChallenges(string path, string location)
         {
-            var response = await Send("GET", "/v1/auth/fb/oa");
+            var response = await Send("GET", path);
             Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
-            Assert.StartsWith("https://www.facebook.com/dialog/oauth?client_id=example-client-id", response.Headers.Location.ToString());
+            Assert.StartsWith(location, response.Headers.Location.ToString());
             Assert.Contains(response.Headers.GetValues("Set-Cookie"), x => x.StartsWith(".AspNetCore.Cookies=;"));
         }
 

@@ -8,6 +8,7 @@ using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting.Internal;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
 
 namespace GALREVAN.Framework.Tests
 {
@@ -16,7 +17,7 @@ namespace GALREVAN.Framework.Tests
     /// </summary>
     public class LibraryHostTests
     {
-        private static async Task<WebApplication> StartHost(Dictionary<string, string> settings, ILoggerProvider logger = null)
+        private static async Task<WebApplication> StartHost(Dictionary<string, string> settings, ILoggerProvider logger = null, Action<WebApplication> map = null)
         {
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = Directory.CreateTempSubdirectory().FullName });
             builder.WebHost.UseTestServer();
@@ -28,6 +29,7 @@ namespace GALREVAN.Framework.Tests
             app.UseSwaggerConfig(builder.Configuration);
             app.UseCommonConfig();
             app.UseMvc();
+            map?.Invoke(app);
             await app.StartAsync();
             return app;
         }
@@ -55,6 +57,13 @@ namespace GALREVAN.Framework.Tests
             var logger = new CapturingLoggerProvider();
             await using var app = await StartHost(new() { ["Authentication:NoAuth:Enable"] = "false" }, logger);
             Assert.Equal(5, logger.Messages.Count(x => x.StartsWith("MyStartupAction Run")));
+        }
+
+        [Fact]
+        public async Task EndpointWithAuthorization_IsAuthorizedAfterRouting()
+        {
+            await using var app = await StartHost(new() { ["Authentication:NoAuth:Enable"] = "true" }, map: x => x.MapGet("/endpoint", () => "ok").RequireAuthorization());
+            Assert.Equal("ok", await app.GetTestClient().GetStringAsync("/endpoint"));
         }
 
         [Fact]
@@ -93,18 +102,19 @@ namespace GALREVAN.Framework.Tests
         }
 
         [Theory]
-        [InlineData(true, new[] { "\"Message\":\"Database error: down\"", "\"Code\":500", "\"ErrorDetail\":null" })]
-        [InlineData(false, new[] { "\"Message\":\"An error was occur, read this message for more details: boom\"", "\"ErrorDetail\":[{\"exception\":\"boom\",\"InnerException\":null}]" })]
+        [InlineData(true, new[] { "\"Message\":\"Database error.\"", "\"Code\":500", "\"ErrorDetail\":null" })]
+        [InlineData(false, new[] { "\"Message\":\"An error was occur.\"", "\"ErrorDetail\":null" })]
         public async Task ExceptionMiddleware_Gives500WithAResponseError(bool database, string[] expected)
         {
             var context = new DefaultHttpContext();
             context.Response.Body = new MemoryStream();
-            Exception exception = database ? new TestDbException("down") : new InvalidOperationException("boom");
-            await new ExceptionMiddleware(_ => throw exception).InvokeAsync(context);
+            Exception exception = database ? new TestDbException("down") : new InvalidOperationException("boom", new Exception("inner"));
+            await new ExceptionMiddleware(_ => throw exception, NullLogger<ExceptionMiddleware>.Instance).InvokeAsync(context);
             context.Response.Body.Position = 0;
             Assert.Equal(500, context.Response.StatusCode);
             var body = new StreamReader(context.Response.Body).ReadToEnd();
             Assert.All(expected, x => Assert.Contains(x, body));
+            Assert.All(new[] { "down", "boom", "inner" }, x => Assert.DoesNotContain(x, body));
         }
 
         private class CapturingLoggerProvider : ILoggerProvider, ILogger

@@ -172,6 +172,8 @@ namespace GALREVAN.Framework.Tests
         {
             dynamic response = JsonConvert.DeserializeObject("{\"active\":true,\"username\":\"PRIMARY/alice@carbon.super\",\"exp\":1700000000}", type);
             Assert.Equal(("alice", true, 1700000000), ((string)response.Username, (bool)response.Active, (int)response.Exp));
+            dynamic inactive = JsonConvert.DeserializeObject("{\"active\":false}", type);
+            Assert.Null((string)inactive.Username);
         }
     }
 }

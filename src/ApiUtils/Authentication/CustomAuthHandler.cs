@@ -26,7 +26,7 @@ namespace GALREVAN.Framework.ApiUtils.Authentication
             if (Request.Path == "/v1/auth/fb/oa" || Request.Path == "/v1/auth/gg/oa")
             {
                 await Context.SignOutAsync("Cookies");
-                await Context.ChallengeAsync("Facebook");
+                await Context.ChallengeAsync(Request.Path == "/v1/auth/gg/oa" ? "Google" : "Facebook");
                 return AuthenticateResult.Success(new AuthenticationTicket(new ClaimsPrincipal(
                     new ClaimsIdentity(
                         new List<Claim>(),

@@ -44,6 +44,7 @@ namespace GALREVAN.Framework.ApiUtils.Authentication
 
         protected virtual bool IsAllow(RequestUser actor)
         {
+            if (actor == null) return false;
             if ((actor != null
                 && actor.ListRights != null && actor.ListRights.Contains((RightEnums.SystemRights.AdministratorRight).ToString()))
                 || (actor.IsSuperUser)
@@ -89,6 +90,10 @@ namespace GALREVAN.Framework.ApiUtils.Authentication
     {
         public static List<AccessType> GetAccessTypes(this RequestUser requestUser, ACLObject aclObject)
         {
+            if (requestUser == null)
+            {
+                return new List<AccessType>();
+            }
             if (requestUser.IsSuperUser)
             {
                 return new List<AccessType> { AccessType.AllAccess };

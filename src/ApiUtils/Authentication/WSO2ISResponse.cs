@@ -13,7 +13,7 @@ namespace GALREVAN.Framework.ApiUtils.Authentication
         public string Username { 
             get
             {
-                return username.Replace("@carbon.super","").Split('/').Last();
+                return username?.Replace("@carbon.super","").Split('/').Last();
             } 
         }
         [JsonProperty("nbf")]

@@ -1,5 +1,6 @@
 using System.Text.Json;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Logging;
 using GALREVAN.Framework.ApiUtils.Utils;
 
 namespace GALREVAN.Framework.ApiUtils.Middlewares
@@ -7,10 +8,12 @@ namespace GALREVAN.Framework.ApiUtils.Middlewares
     public class ExceptionMiddleware
     {
         private readonly RequestDelegate _next;
+        private readonly ILogger<ExceptionMiddleware> _logger;
 
-        public ExceptionMiddleware(RequestDelegate next)
+        public ExceptionMiddleware(RequestDelegate next, ILogger<ExceptionMiddleware> logger)
         {
             _next = next;
+            _logger = logger;
         }
 
         public async Task InvokeAsync(HttpContext context)
@@ -21,6 +24,11 @@ namespace GALREVAN.Framework.ApiUtils.Middlewares
             }
             catch (Exception ex)
             {
+                // Once the response has started its status can no longer be set: the error goes on.
+                if (context.Response.HasStarted) throw;
+
+                // The details are logged; the client gets no internal message.
+                _logger.LogError(ex, string.Empty);
                 var response = context.Response;
                 response.ContentType = "application/json";
 
@@ -29,22 +37,11 @@ namespace GALREVAN.Framework.ApiUtils.Middlewares
                     // Handle DbException
                     case System.Data.Common.DbException _:
                         response.StatusCode = StatusCodes.Status500InternalServerError;
-                        await response.WriteAsync(JsonSerializer.Serialize(ResponseUtils.CreateResponseError($"Database error: {ex.Message}")));
+                        await response.WriteAsync(JsonSerializer.Serialize(ResponseUtils.CreateResponseError("Database error.")));
                         break;
                     default:
                         response.StatusCode = StatusCodes.Status500InternalServerError;
-                        await response.WriteAsync(JsonSerializer.Serialize(ResponseUtils.CreateResponseError(Models.Code.InternalError, $"An error was occur, read this message for more details: {ex.Message}{ex.InnerException?.Message}", new List<Dictionary<string, string>>
-                    {
-                        new Dictionary<string, string>
-                        {
-                            {
-                                "exception",ex.Message
-                            },
-                            {
-                                "InnerException",ex.InnerException?.Message
-                            }
-                        }
-                    })));
+                        await response.WriteAsync(JsonSerializer.Serialize(ResponseUtils.CreateResponseError(Models.Code.InternalError, "An error was occur.")));
                         break;
                 }
 

@@ -19,7 +19,7 @@ namespace GALREVAN.Framework.ApiUtils.StartupActions
             for (int i = 0; i < 5; i++)
             {
                 _logger.LogTrace("MyStartupAction Run Thread={ManagedThreadId}", Thread.CurrentThread.ManagedThreadId);
-                await Task.Delay(500);
+                await Task.Delay(500, cancellationToken);
             }
         }
     }
