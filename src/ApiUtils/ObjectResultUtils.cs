@@ -18,9 +18,7 @@ public class ObjectResultUtils
     /// </summary>
     public static ObjectResult CreateErrorObjectResult(HttpStatusCode httpStatusCode, string message, ModelStateDictionary modelState)
     {
-        var model = new ErrorResponse(((int)httpStatusCode).ToString(), message, false)
-        {
-        };
+        var model = new ErrorResponse(((int)httpStatusCode).ToString(), message, false);
 
         // With a null or empty model state the requested status and message are dropped, and a 400
         // with an empty body is returned instead.

@@ -20,7 +20,7 @@ namespace GALREVAN.Framework.ApiUtils
             {
                 if (requestUser.ListRights.Contains(Framework.Constants.RightEnums.SystemRights.FullControl.ToString()))
                 {
-                    return new List<AccessType> { AccessType.FullControl }; ;
+                    return new List<AccessType> { AccessType.FullControl };
                 }
             }
 
