@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
 using Microsoft.Extensions.Logging;
@@ -31,7 +32,7 @@ namespace GALREVAN.Framework.ApiUtils.Middlewares
             // message, and is logged with its stack.
             context.Result = ResponseUtils.CreateErrorResult(Code.BadRequest, context.Exception.Message);
             context.ExceptionHandled = true;
-            context.HttpContext.Response.StatusCode = 400;
+            context.HttpContext.Response.StatusCode = StatusCodes.Status400BadRequest;
             _logger.LogError(context.Exception, string.Empty);
         }
     }
