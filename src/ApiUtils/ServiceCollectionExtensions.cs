@@ -93,9 +93,7 @@ namespace GALREVAN.Framework.ApiUtils
                 })
                 .ConfigureApiBehaviorOptions(options =>
                 {
-                    /// <summary>
-                    /// https://stackoverflow.com/questions/47549780/disable-automatic-400-response-with-modelstate-in-asp-net-core-webapi-2
-                    /// </summary>
+                    // https://stackoverflow.com/questions/47549780/disable-automatic-400-response-with-modelstate-in-asp-net-core-webapi-2
                     options.InvalidModelStateResponseFactory = context =>
                     {
                         // If collecting the model-state messages throws, the exception message is
