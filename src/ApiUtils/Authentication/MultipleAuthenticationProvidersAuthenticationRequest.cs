@@ -19,13 +19,13 @@ namespace GALREVAN.Framework.ApiUtils.Authentication
         {
             try
             {
-                var cas = _authenticationProviders.Where(x => x.Enable && nameof(x) != nameof(MultipleAuthenticationProvidersAuthenticationRequest))
+                var enabledProviders = _authenticationProviders.Where(x => x.Enable && nameof(x) != nameof(MultipleAuthenticationProvidersAuthenticationRequest))
                     .OrderBy(x => x.Order);
 
-                foreach (var authenticationProvider in cas)
+                foreach (var authenticationProvider in enabledProviders)
                 {
-                    var rs = await authenticationProvider.Authenticate(request);
-                    if (rs != null && !rs.None) return rs;
+                    var result = await authenticationProvider.Authenticate(request);
+                    if (result != null && !result.None) return result;
                 }
 
                 return AuthenticateResult.Fail("Unauthorized");
